@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class HideButtonOnMetro : MonoBehaviour {
+	public UIGrid parentGrid;
+
+	void Start () {
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PBAttribute : MonoBehaviour {
+    public string label;
+	public int index;
+}
