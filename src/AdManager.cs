@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ValraNix;
 
 //includes all plugins, handles requesting/showing of ads
 //handles visibility/of ads as well.

@@ -110,12 +110,12 @@ public class PBInfo : MonoBehaviour
     public const string utilPluginName = "com.valranix.unity.PBAndroidUtils";
     
     public delegate void OnOrientationChanged();
-    public static OnOrientationChanged onOrientationChanged;
+    public static global::OnOrientationChanged onOrientationChanged;
     
     public static Action onMainCameraResize;
     
     public delegate void OnResumeAfterPause();
-    public static OnResumeAfterPause onResumeAfterPause;
+    public static global::OnResumeAfterPause onResumeAfterPause;
 
     private static float lastAspect = -1f;
     private static Vector2 lastCameraSize = Vector2.one * -1f;
