@@ -82,11 +82,11 @@ public class ScoreServer
             case "pb_listener2.php": // user;unique id;key;device;os;app;version;run time[;;bundle;title]
                 string user = f[0] == "0" ? (++lastUserId).ToString() : f[0];
                 string app = f[5];
-                if (app == "0" && f.Length > 8)
+                if (app == "0" && f.Length > 9)
                 {
-                    if (!apps.Contains(f[8]))
-                        apps.Add(f[8]);
-                    app = (apps.IndexOf(f[8]) + 1).ToString();
+                    if (!apps.Contains(f[9]))
+                        apps.Add(f[9]);
+                    app = (apps.IndexOf(f[9]) + 1).ToString();
                 }
                 Save();
                 return "1," + user + ",,," + app;

@@ -91,7 +91,7 @@ namespace UnityEngine
 
             foreach (MonoBehaviour b in Running())
             {
-                if (!b.started && !b.destroyed)
+                if (!b.started && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
                 {
                     b.started = true;
                     Send(b, "Start");
