@@ -979,8 +979,8 @@ public class PBInfo : MonoBehaviour
                 keyIndex = 0;
         }
         
-        char[] bytes = new char[bytesRead.Length - 4];
-        Buffer.BlockCopy(bytesRead, 4, bytes, 0, bytes.Length);
+        char[] bytes = new char[(bytesRead.Length - 4) / 2];
+        Buffer.BlockCopy(bytesRead, 4, bytes, 0, bytes.Length * 2);
         
         // calc checksum...
         uint checksum = 0x1234;

@@ -38,7 +38,10 @@ public class PurchaseManager : MonoBehaviour {
 	/// Call this to see if purchases are even possible.
 	/// </summary>
 	public static bool CanMakePurchases(bool showAlert) {
-        return true;
+        bool canPurchase = instance.purchasesEnabled;
+        if(!canPurchase && showAlert)
+            AlertBoxDialog.ShowAlertBox(PBConstants.purchaseDisabledTitle, PBConstants.purchaseDisabledPrompt, PBConstants.OK, string.Empty, null);
+        return canPurchase;
     }
 
 
