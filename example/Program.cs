@@ -27,17 +27,7 @@ public static class Program
             return 2;
         }
 
-        var server = new ScoreServer(Application.persistentDataPath);
-        WWW.hostMap["service.example"] = server.Address;
-        Application.platform = RuntimePlatform.Android;
-        Screen.SetResolution(1280, 720);
-        com.unity3d.player.UnityPlayer.packageName = BundleID(game);
-
-        BuildScene(game);
-        foreach (GameObject root in roots)
-            root.SetActive(true);
-        Engine.Step();
-
+        Launch(game);
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -51,6 +41,21 @@ public static class Program
         }
         Engine.Quit();
         return 0;
+    }
+
+    /// <summary>Starts the score server, installs the game as its Android build, loads its scene and runs the first frame.</summary>
+    public static void Launch(GameID game)
+    {
+        var server = new ScoreServer(Application.persistentDataPath);
+        WWW.hostMap["service.example"] = server.Address;
+        Application.platform = RuntimePlatform.Android;
+        Screen.SetResolution(1280, 720);
+        com.unity3d.player.UnityPlayer.packageName = BundleID(game);
+
+        BuildScene(game);
+        foreach (GameObject root in roots)
+            root.SetActive(true);
+        Engine.Step();
     }
 
     static void Command(string[] cmd)

@@ -189,6 +189,8 @@ namespace Shooter {
             scoreValue.text = "" + playerScore;
             bestScore = PlayerPrefs.GetInt(HIGHSCOREKEY, 0);
             bestValue.text = "" + bestScore;
+            if (bestScore > 0)
+                GameCenterManager.SetBestLocal(bestScore, 0);
 
             targetManager.resetTargets();
             titleLabel.gameObject.SetActive(true);

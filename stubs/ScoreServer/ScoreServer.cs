@@ -61,7 +61,8 @@ public class ScoreServer
         string answer;
         lock (boards)
             answer = Answer(context.Request.Url.AbsolutePath.TrimStart('/'), Decode(context.Request.QueryString["a"] ?? string.Empty).Split(';'));
-        byte[] body = Encoding.UTF8.GetBytes(answer);
+        Console.WriteLine("score server: " + context.Request.Url.AbsolutePath + " answers " + answer);
+        byte[] body = Encoding.UTF8.GetBytes(answer ?? string.Empty);
         context.Response.StatusCode = answer == null ? 404 : 200;
         context.Response.OutputStream.Write(body, 0, body.Length);
         context.Response.Close();
