@@ -272,7 +272,7 @@ public static class Program
         }
         else
         {
-            targets.targetPrefabs = new[] { Target("GreenBottle", TargetType.Normal, 0.6f, 1.5f, Color.green), Target("BrownBottle", TargetType.Normal, 0.6f, 1.5f, Color.red) };
+            targets.targetPrefabs = new[] { Target("GreenBottle", TargetType.Normal, 1.2f, 2, Color.green), Target("BrownBottle", TargetType.Normal, 1.2f, 2, Color.red) };
             GameObject wall = Make("Wall", null, 0, 8, 8);
             Add<ShooterWall>(wall);
             Box(wall, 14, 4);

@@ -71,9 +71,22 @@ public sealed class GameProcess : IDisposable
         return null;
     }
 
+    /// <summary>Runs frames a tenth of a second at a time, at most the given time, until the text is printed.</summary>
+    public string WaitUntil(string text, float seconds = 40)
+    {
+        for (float t = 0; t < seconds; t += 0.1f)
+        {
+            string printed = Text("wait 0.1");
+            if (printed.Contains(text))
+                return printed;
+        }
+        Assert.Fail(text + " never printed");
+        return null;
+    }
+
     public string Prefs()
     {
-        Send("wait 0");
+        Send(null);
         return File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.txt"));
     }
 

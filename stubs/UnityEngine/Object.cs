@@ -46,6 +46,7 @@ namespace UnityEngine
             GameObject go = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>();
             GameObject clone = go.CloneTree(null, map);
+            clone.name = go.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Value is Component c && !(c is Transform))
                     c.CopyFieldsFrom((Component)pair.Key, map);

@@ -9,7 +9,7 @@ namespace UnityEngine
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     /// <summary>An orthographic camera looking down +z; rect is the normalised part of the screen it fills.</summary>
-    public class Camera : Behaviour
+    public class Camera : Behaviour, IShown
     {
         public Rect rect = new Rect(0, 0, 1, 1);
         public float depth;
@@ -38,6 +38,11 @@ namespace UnityEngine
             Vector3 c = transform.position;
             float vx = (p.x - rect.x * Screen.width) / pixelWidth, vy = (p.y - rect.y * Screen.height) / pixelHeight;
             return new Vector3(c.x + (vx * 2 - 1) * orthographicSize * aspect, c.y + (vy * 2 - 1) * orthographicSize, c.z + p.z);
+        }
+
+        string IShown.Show()
+        {
+            return enabled ? "camera " + name + " rect " + rect.x.ToString("F3") + " " + rect.y.ToString("F3") + " " + rect.width.ToString("F3") + " " + rect.height.ToString("F3") : null;
         }
 
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), new Vector3(0, 0, 1)); }
