@@ -57,6 +57,13 @@ public sealed class GameProcess : IDisposable
         return m == null ? null : m.Groups[1].Value;
     }
 
+    /// <summary>Where to tap for the OnGUI button with that text, or null.</summary>
+    public string Button(string text)
+    {
+        Match m = Send("show").Select(l => Regex.Match(l, @"gui button ""(.*)"" .* at (\d+ \d+)$")).FirstOrDefault(x => x.Success && x.Groups[1].Value == text);
+        return m == null ? null : m.Groups[2].Value;
+    }
+
     /// <summary>Waits in half seconds, at most the given time, until such an object shows.</summary>
     public string WaitFor(string objectName, float seconds = 30)
     {
