@@ -94,3 +94,46 @@ public class PlayTests
         Assert.DoesNotContain("NEW!", results);
     }
 }
+
+public class ScoringTests
+{
+    static int TimeBar(GameProcess game)
+    {
+        return int.Parse(System.Text.RegularExpressions.Regex.Match(game.Text("show"), @"sprite TimeBar: timebar width (\d+)").Groups[1].Value);
+    }
+
+    [Fact]
+    public void AVerticalBirdScoresTwoAndAStarAddsFiveSeconds()
+    {
+        using var game = new GameProcess("ammofree");
+        game.Send("click StartButton");
+        game.WaitFor("VerticalBird");
+        game.Send("wait 0.2");
+        game.Send("tap " + game.Find("VerticalBird"));
+        Assert.Contains("label Score: 2", game.Text("show"));
+        string star = game.WaitFor("Star");
+        int before = TimeBar(game);
+        game.Send("tap " + star);
+        Assert.Contains("sound: reload", string.Join("\n", game.Log));
+        Assert.InRange(TimeBar(game) - before, 79, 80);
+    }
+
+    [Fact]
+    public void AMissAndTheWallBreakTheStreakAndANotShootableHitKeepsIt()
+    {
+        using var game = new GameProcess("junkyard");
+        game.Send("click StartButton");
+        const string bottle = "(?:Green|Brown)Bottle";
+        foreach (string shot in new[] { "hit", "5 700", "hit", "1109 100", "hit", "640 502", "hit" })
+        {
+            string tap = game.Text("tap " + (shot == "hit" ? game.WaitFor(bottle) : shot));
+            Assert.Equal(shot == "hit", tap.Contains("sound: explode"));
+        }
+        game.Send("wait 0.1");
+        Assert.Contains("sound: ricochet", string.Join("\n", game.Log));
+        for (int i = 0; i < 8; i++)
+            game.Send("tap 5 700");
+        game.WaitUntil("LevelOver");
+        Assert.Contains("Bottles Hit: 4 | [FF0000]NEW! [-]Best Hit Streak: 2", game.Text("show"));
+    }
+}
