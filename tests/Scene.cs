@@ -23,6 +23,7 @@ public static class Scene
         if (launched)
             return;
         launched = true;
+        Environment.SetEnvironmentVariable("RANDOM_SEED", "7");
         Application.persistentDataPath = Directory.CreateTempSubdirectory("scene").FullName;
         Program.Launch(GameID.JunkYardShoot);
         Engine.Run(6);

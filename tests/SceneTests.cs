@@ -65,8 +65,7 @@ public class SceneTests
         try
         {
             Assert.True(GameGlobal.CheckForUpgrade());
-            Engine.Step();
-            Assert.DoesNotContain("gui box", Scene.Screen());
+            Assert.False(GUIAlertDialog.showingAlert);
         }
         finally { GameGlobal.hasAds = true; }
     }
@@ -199,5 +198,30 @@ public class SceneTests
         Assert.Equal(GAMESTATE.PLAYER_CRASH, panel.gameState);
         Engine.Run(1.6f);
         Assert.True(Scene.Click("ResultsButton"));
+    }
+}
+
+[Collection("scene")]
+public class BannerRetryTests
+{
+    public BannerRetryTests() { Scene.Load(); }
+
+    [Fact]
+    public void AFailedBannerRequestIsRetriedAfterTenSeconds()
+    {
+        AdMobPlugin admob = Scene.Find<AdMobPlugin>("_AdMobPlugin");
+        string id = admob.bannerAppID;
+        admob.bannerAppID = "";
+        admob.adLoaded = false;
+        admob.adVisible = false;
+        admob.RecreateBannerView();
+        string failed = Scene.Printed(() => Engine.Run(2));
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(failed, "AdMob: banner request failed"));
+        Assert.True(admob.lastBannerRequestFailed);
+        Assert.DoesNotContain("banner request failed", Scene.Printed(() => Engine.Run(7)));
+        Assert.Contains("AdMob: banner request failed", Scene.Printed(() => Engine.Run(3)));
+        admob.bannerAppID = id;
+        admob.RecreateBannerView();
+        Assert.Contains("AdMob: banner shown", Scene.Printed(() => Engine.Run(15)));
     }
 }

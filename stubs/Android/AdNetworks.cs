@@ -1,6 +1,6 @@
 // Plain stand-ins for the two ad network plugins (Java: com.google.unity.GPAdMobPluginPB and
 // com.valranix.unity.AmazonAdPlugin); ad networks are not rebuilt. A requested banner loads and
-// OnReceiveAd goes back to the handler; an interstitial is ready once loaded; showing one sends
+// OnReceiveAd goes back to the handler (a banner view with no ad unit id fails instead); an interstitial is ready once loaded; showing one sends
 // OnPresentScreen and OnDismissScreen. Each prints what it does.
 using System;
 using UnityEngine;
@@ -11,13 +11,27 @@ namespace com.unity3d.player
     internal class AdNetwork
     {
         readonly string network;
-        public string handler = string.Empty;
+        public string handler = string.Empty, bannerId;
         public bool interstitialLoaded;
 
         public AdNetwork(string network) { this.network = network; }
 
-        public void CreateBanner(string publisherId) { Console.WriteLine(network + ": banner view created for " + publisherId); }
-        public void RequestBanner() { UnityPlayer.UnitySendMessage(handler, "OnReceiveAd", string.Empty); }
+        public void CreateBanner(string publisherId)
+        {
+            bannerId = publisherId;
+            Console.WriteLine(network + ": banner view created for " + publisherId);
+        }
+
+        public void RequestBanner()
+        {
+            if (string.IsNullOrEmpty(bannerId))
+            {
+                Console.WriteLine(network + ": banner request failed, no ad unit id");
+                UnityPlayer.UnitySendMessage(handler, "OnFailedToReceiveAd", "Invalid ad unit id");
+            }
+            else
+                UnityPlayer.UnitySendMessage(handler, "OnReceiveAd", string.Empty);
+        }
         public void ShowBanner() { Console.WriteLine(network + ": banner shown"); }
         public void HideBanner() { Console.WriteLine(network + ": banner hidden"); }
 
@@ -73,7 +87,7 @@ namespace com.valranix.unity
         public static void initializePlugin(AndroidJavaObject activity) { }
         public static void setCallbackHandlerName(string name) { ads.handler = name; }
         public static void createBannerView(string appId, bool positionAtTop) { ads.CreateBanner(appId); }
-        public static void reCreateBannerView() { ads.CreateBanner("the same app"); }
+        public static void reCreateBannerView() { ads.CreateBanner(ads.bannerId); }
         public static void requestBannerAd(bool isTesting) { ads.RequestBanner(); }
         public static void showBannerView() { ads.ShowBanner(); }
         public static void hideBannerView() { ads.HideBanner(); }
