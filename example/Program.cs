@@ -205,7 +205,7 @@ public static class Program
         Button("AchievementsButton", title.gameObject, gameGlobal, "ShowAchievementsTapped");
         Button("FacebookShareButton", title.gameObject, gameGlobal, "shareOnFacebookTapped");
         Button("FacebookPageButton", title.gameObject, gameGlobal, "showFacebookPage");
-        Button("AllAppsButton", title.gameObject, gameGlobal, "ShowAllAppsTapped");
+        Add<HideButtonOnMetro>(Button("AllAppsButton", title.gameObject, gameGlobal, "ShowAllAppsTapped").gameObject);
         gameGlobal.removeAdButton = removeAds;
         gameGlobal.restorePurchaseButton = restore;
         gameGlobal.audioToggleButton = Toggle("SoundToggle", ui, gameGlobal, "OnAudioChange");

@@ -131,7 +131,8 @@ namespace UnityEngine
         static readonly System.Random rng = new System.Random(int.TryParse(Environment.GetEnvironmentVariable("RANDOM_SEED"), out int seed) ? seed : Environment.TickCount);
 
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
+        /// <summary>Both ends included, as in Unity.</summary>
+        public static float Range(float min, float max) { return min + (float)(rng.Next(1 << 24) / (double)((1 << 24) - 1)) * (max - min); }
         public static float value { get { return (float)rng.NextDouble(); } }
     }
 
