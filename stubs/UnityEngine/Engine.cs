@@ -83,8 +83,6 @@ namespace UnityEngine
             foreach (Action a in actions)
                 a();
 
-            Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += dt;

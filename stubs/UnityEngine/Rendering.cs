@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Color = 2, SolidColor = 2 }
 
     /// <summary>An orthographic camera looking down +z; rect is the normalised part of the screen it fills.</summary>
     public class Camera : Behaviour, IShown
@@ -114,9 +114,9 @@ namespace UnityEngine
         public void Apply() { }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleCenter }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Normal, Bold }
 
     public class GUIStyleState
     {
