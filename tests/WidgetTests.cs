@@ -38,6 +38,22 @@ public class WidgetTests
     }
 
     [Fact]
+    public void VerticalBirdSlidesInHoldsThenRetreatsAndIsRemoved()
+    {
+        var bird = Make<MoveVerticalBird>(m => { m.yOffset = 2; m.segmentTime = 0.5f; });
+        Engine.Step();
+        Assert.Equal(-2f, bird.transform.localPosition.y, 3);
+        Engine.Run(0.25f);
+        Assert.Equal(-1f, bird.transform.localPosition.y, 1);
+        Engine.Run(0.5f);
+        Assert.Equal(0f, bird.transform.localPosition.y, 3);
+        Engine.Run(0.5f);
+        Assert.InRange(bird.transform.localPosition.y, -1.1f, -0.9f);
+        Engine.Run(0.3f);
+        Assert.True(bird == null);
+    }
+
+    [Fact]
     public void FpsLabelIsRedYellowOrGreenByFrameRate()
     {
         var fps = Make<HUDFPS>(h => h.gameObject.AddComponent<UILabel>());
