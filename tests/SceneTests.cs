@@ -41,7 +41,7 @@ public class SceneTests
 
         Assert.True(AlertBoxDialog.ShowAlertBox(null, "Caption", "Text", "OK", null, true, r => chosen = r));
         Engine.Step();
-        Assert.Single(Scene.Screen().Split('\n').Where(l => l.StartsWith("gui button")));
+        Assert.Single(Scene.Screen().Split('\n'), l => l.StartsWith("gui button"));
         Scene.TapButton("OK");
         Engine.Run(0.25f);
         Assert.Equal(0, chosen);
