@@ -3,16 +3,9 @@ using Xunit;
 
 public class FrameworkTests
 {
-    static GameProcess Launch(string prefs)
-    {
-        string dir = Directory.CreateTempSubdirectory("game").FullName;
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.txt"), prefs);
-        return new GameProcess("ammofree", dir);
-    }
-
     static bool Asks(string prefs)
     {
-        using var game = Launch(prefs);
+        using var game = GameProcess.WithPrefs("ammofree", prefs);
         game.Send("wait 0.1");
         return game.Text("show").Contains("gui box \"Enjoy this App?\"");
     }
@@ -24,7 +17,7 @@ public class FrameworkTests
         Assert.False(Asks("i\tappRunCount\t2\n"));
         Assert.False(Asks("i\tappRunCount\t5\ni\tPBdidReviewApp\t1\n"));
         Assert.False(Asks("i\tappRunCount\t5\ni\tCFreviewAskCount\t4\n"));
-        using (var later = Launch("i\tappRunCount\t5\n"))
+        using (var later = GameProcess.WithPrefs("ammofree", "i\tappRunCount\t5\n"))
         {
             later.Send("wait 0.1");
             later.Send("tap " + later.Button("Maybe Later"));
@@ -33,7 +26,7 @@ public class FrameworkTests
             Assert.DoesNotContain("OpenURL", log);
             Assert.DoesNotContain("PBdidReviewApp", File.ReadAllText(Path.Combine(later.DataDir, "PlayerPrefs.txt")));
         }
-        using var review = Launch("i\tappRunCount\t5\n");
+        using var review = GameProcess.WithPrefs("ammofree", "i\tappRunCount\t5\n");
         review.Send("wait 0.1");
         review.Send("tap " + review.Button("Review It"));
         Assert.Contains("OpenURL: market://details?id=com.samplegames.ammofreeshoot", review.Text("wait 0.3"));

@@ -34,6 +34,14 @@ public sealed class GameProcess : IDisposable
         Send(null);
     }
 
+    /// <summary>A launch whose data folder already holds these stored preferences.</summary>
+    public static GameProcess WithPrefs(string game, string prefs)
+    {
+        string dir = Directory.CreateTempSubdirectory("game").FullName;
+        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.txt"), prefs);
+        return new GameProcess(game, dir);
+    }
+
     /// <summary>Runs one command and returns the lines it printed.</summary>
     public List<string> Send(string command)
     {

@@ -73,9 +73,7 @@ public class ServiceTests
     [Fact]
     public void AHigherPriorityBannerReplacesALowerOneOnceLoaded()
     {
-        string dir = Directory.CreateTempSubdirectory("game").FullName;
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.txt"), "s\tkADM_38\tAMZN,ADMOB\n");
-        using var game = new GameProcess("ammofree", dir);
+        using var game = GameProcess.WithPrefs("ammofree", "s\tkADM_38\tAMZN,ADMOB\n");
         Assert.Contains("Amazon: banner hidden", game.Text("wait 2"));
         game.Send("turn");
         string log = game.Text("wait 40");
@@ -85,9 +83,7 @@ public class ServiceTests
     [Fact]
     public void UnknownPluginNamesInTheStoredOrderAreDropped()
     {
-        string dir = Directory.CreateTempSubdirectory("game").FullName;
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.txt"), "s\tkADM_38\tFOO,ADMOB\n");
-        using var game = new GameProcess("ammofree", dir);
+        using var game = GameProcess.WithPrefs("ammofree", "s\tkADM_38\tFOO,ADMOB\n");
         Assert.Contains("s\tkADM_38\tADMOB\n", game.Prefs());
         string log = game.Quit();
         Assert.Contains("WARNING: Unknown plugin type: FOO", log);
