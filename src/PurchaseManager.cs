@@ -154,7 +154,7 @@ public class PurchaseManager : MonoBehaviour {
 			}
 			else
 			{
-				
+				if(Unibiller.Initialised) instance.purchasesEnabled = true;
  
 	
 				

@@ -91,12 +91,14 @@ public class FrameworkTests
         using var game = new GameProcess("ammofree");
         game.Send("pause 10");
         Assert.Contains("i\tappRunCount\t1\n", game.Prefs());
+        game.Send("wait 4");
         string resumed = game.Text("pause 1000");
         Assert.Contains("score server: /pb_listener2.php", resumed);
         string prefs = game.Prefs();
         Assert.Contains("i\tappRunCount\t2\n", prefs);
         Assert.Contains("PBlastNow", prefs);
         Assert.Contains("PBTimeOnQuit", prefs);
+        Assert.Contains("Attempting to buy 1 of com.samplegames.ammofreeshoot.removeads", game.Text("click RemoveAdsButton"));
         game.Send("turn");
         game.Send("wait 0.1");
         string screen = game.Text("show");
