@@ -406,7 +406,7 @@ public class AdManager : MonoBehaviour {
 		List<string> nonOrderList = pbAdPlugins.Where (plugin => !AdPluginOrderList.Contains (plugin.providerName)).Select (plugin => plugin.providerName).ToList ();
 
 		string[] orderList = AdPluginMinInterstitialTimeList.Split (',');
-		for(int i = 0 ; i < orderList.Length ; i+=2){
+		for(int i = 0 ; i + 1 < orderList.Length ; i+=2){
 			MinAdPluginInterstitialTime [orderList[i]] = int.Parse (orderList [i + 1]);
 		}
 
@@ -529,10 +529,12 @@ public class AdManager : MonoBehaviour {
 			camera.enabled = false;
 			this.enabled = false;
 			adsEnabled = false;
-			foreach(PBAdPlugin p in pbAdPlugins){
-				p.disable();
+			if(pbAdPlugins != null){
+				foreach(PBAdPlugin p in pbAdPlugins){
+					p.disable();
+				}
+				pbAdPlugins.Clear ();
 			}
-			pbAdPlugins.Clear ();
 			pbAdPlugins = null;
 			Destroy (camera);
 			Camera[] allCams = (UnityEngine.Object.FindObjectsOfType(typeof(Camera)) as Camera[]);

@@ -202,6 +202,9 @@ public class AmazonAdPlugin : PBAdPlugin
 	}
 	
 	public override void RequestInterstitialAd(bool isTesting, string AdID){
+		if(Application.platform != RuntimePlatform.Android)
+			return;
+
 		if(!didCallCreateInterstitial){
 			AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject activity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");		

@@ -83,11 +83,14 @@ public class ServiceTests
     [Fact]
     public void UnknownPluginNamesInTheStoredOrderAreDropped()
     {
-        using var game = GameProcess.WithPrefs("ammofree", "s\tkADM_38\tFOO,ADMOB\n");
+        using var game = GameProcess.WithPrefs("ammofree", "s\tkADM_38\tFOO,ADMOB\ns\tkADM_39\tFOO,30\n");
         Assert.Contains("s\tkADM_38\tADMOB\n", game.Prefs());
+        Assert.Contains("s\tkADM_39\t\n", game.Prefs());
         string log = game.Quit();
         Assert.Contains("WARNING: Unknown plugin type: FOO", log);
         Assert.DoesNotContain("Amazon", log);
+        using var next = new GameProcess("ammofree", game.DataDir);
+        Assert.Contains("AdMob: banner view created", next.Quit());
     }
 
     [Fact]
