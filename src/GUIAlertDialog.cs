@@ -83,9 +83,7 @@ public class GUIAlertDialog : MonoBehaviour {
 	IEnumerator delayedResult(int r) {
 		// wait a moment before continuing
 		yield return new WaitForSeconds(0.2f);
-		if(onSelected!=null) {
-			onSelected(r);
-		}
+		Action<int> selected = onSelected;
 		onSelected=null;
 		if(lastUICamera!=null) {
 			lastUICamera.enabled = true;
@@ -93,6 +91,9 @@ public class GUIAlertDialog : MonoBehaviour {
 		lastUICamera = null;
 		
 		AlertBoxDialog.AlertOnScreen = false;
+		if(selected!=null) {
+			selected(r);
+		}
 	}
 	
     void OnGUI() {

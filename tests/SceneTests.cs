@@ -45,6 +45,15 @@ public class SceneTests
         Scene.TapButton("OK");
         Engine.Run(0.25f);
         Assert.Equal(0, chosen);
+
+        Assert.True(GUIAlertDialog.ShowAlertDialog("First", "", "OK", "", r => GUIAlertDialog.ShowAlertDialog("Next", "", "No", "Yes", n => chosen = n)));
+        Engine.Step();
+        Scene.TapButton("OK");
+        Engine.Run(0.25f);
+        Assert.False(Scene.Click("LeaderboardButton"));
+        Scene.TapButton("Yes");
+        Engine.Run(0.25f);
+        Assert.Equal(1, chosen);
     }
 
     [Fact]
