@@ -298,7 +298,8 @@ public class GameGlobal : MonoBehaviour
 
 	void OnDestroy()
 	{
-		PBInfo.onOrientationChanged -= new OnOrientationChanged(onOrientationChanged);
+		if (instance == this)
+			PBInfo.onOrientationChanged -= new OnOrientationChanged(onOrientationChanged);
 	}
 
 	public void OnAudioChange()

@@ -118,6 +118,14 @@ public class HelperTests
     }
 
     [Fact]
+    public void ASecondGlobalDestroyedLeavesTheGlobalOrientationHandler()
+    {
+        UnityEngine.Object.Destroy(new GameObject("second").AddComponent<GameGlobal>().gameObject);
+        Engine.Step();
+        Assert.Contains(PBInfo.onOrientationChanged.GetInvocationList(), d => d.Method.DeclaringType == typeof(GameGlobal));
+    }
+
+    [Fact]
     public void PurchaseItemsConvertToUnibillTablesAndCompare()
     {
         var item = new PBPurchaseItem { token = "Com.Game.Coins", name = "Coins", description = "Some coins", purchaseType = PurchaseType.Consumable };
