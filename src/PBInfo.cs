@@ -721,7 +721,11 @@ public class PBInfo : MonoBehaviour
         if(!version.Contains("."))
             version += ".0";
         
-        System.Version sysVersion = new System.Version(GetOSVersion());
+        string osVersion = GetOSVersion();
+        if(!osVersion.Contains("."))
+            osVersion += ".0";
+        
+        System.Version sysVersion = new System.Version(osVersion);
         System.Version taskVersion = new System.Version(version); 
         
         int tc = sysVersion.CompareTo(taskVersion); 
@@ -997,7 +1001,7 @@ public class PBInfo : MonoBehaviour
         
         // convert the string into splitter array...
         string total = new string(bytes);
-        return total.Split('\n'); 
+        return total.Substring(0, total.LastIndexOf('\n')).Split('\n'); 
     }
     
     // SKIP LAYER IS FOR ADVERTISING... to shrink our ad to the stuff that matters...
@@ -1054,9 +1058,9 @@ public class PBInfo : MonoBehaviour
             
             if(i < split.Length)
             {
-                if(split[i].Length > 0)
+                if(split[i].Length > 0 || typeof(T) == typeof(string))
                 {
-                    outArray[i] = (T)Convert.ChangeType(split[i] + " ", typeof(T));
+                    outArray[i] = (T)Convert.ChangeType(split[i], typeof(T));
                 }
                 else
                 {
@@ -1082,7 +1086,8 @@ public class PBInfo : MonoBehaviour
             sb.Append(item + string.Empty + seperator);
         }
         
-        sb.Remove(sb.Length - 1, 1);
+        if(sb.Length > 0)
+            sb.Remove(sb.Length - 1, 1);
         
         return sb.ToString();
     }

@@ -17,7 +17,7 @@ public class HelperTests
         string path = Path.Combine(Directory.CreateTempSubdirectory("keyed").FullName, "sub", "saved.txt");
         byte[] key = { 7, 99, 201 };
         Assert.True(PBInfo.WriteAllLines(path, new[] { "alpha", "beta 2" }, key));
-        Assert.Equal(new[] { "alpha", "beta 2", "keyPhraseX,Dx34Sxfg512" }, PBInfo.ReadAllLines(path, key));
+        Assert.Equal(new[] { "alpha", "beta 2" }, PBInfo.ReadAllLines(path, key));
         Assert.Equal(new string[0], PBInfo.ReadAllLines(path, new byte[] { 1 }));
         byte[] bytes = File.ReadAllBytes(path);
         bytes[6] ^= 1;
@@ -71,6 +71,9 @@ public class HelperTests
         Assert.Equal(1, PBInfo.CompareOSVersion("4.4"));
         Assert.Equal(-1, PBInfo.CompareOSVersion("5"));
         Assert.Equal("4.4.2", PBInfo.GetOSVersion());
+        SystemInfo.operatingSystem = "Android OS 10 / API-29";
+        try { Assert.Equal(1, PBInfo.CompareOSVersion("9.1")); }
+        finally { SystemInfo.operatingSystem = "Android OS 4.4.2 / API-19"; }
     }
 
     [Fact]
