@@ -134,7 +134,8 @@ public class PBLineRenderer : MonoBehaviour
 		{
 			material = initialMat;
 		}
-		baseAlpha = material.color.a;
+		if(material != null)
+			baseAlpha = material.color.a;
 		updateMesh();
 	}
 		
@@ -218,10 +219,10 @@ public class PBLineRenderer : MonoBehaviour
 		
 		if(fadeOutTime > 0.0f && elapsedTime <= fadeOutTime)
 		{
+			elapsedTime += Time.deltaTime;
 			Color color = _thisMaterial.color;
 			color.a = Mathf.Lerp(baseAlpha, 0, elapsedTime/fadeOutTime);
 			_thisMaterial.color = color;
-			elapsedTime += Time.deltaTime;
 		}
 		if(mesh != null)
 		    Graphics.DrawMesh(mesh, position, rotation,_thisMaterial, gameObject.layer);

@@ -77,6 +77,7 @@ public class WidgetTests
         Assert.Contains("mesh line from (1.0, 2.0) to (1.0, 6.0) alpha 0.5", Scene.Screen());
         Engine.Run(0.6f);
         Assert.Contains("mesh line from (1.0, 2.0) to (1.0, 6.0) alpha 0.00", Scene.Screen());
+        Assert.DoesNotContain("Exception", Scene.Printed(() => Make<PBLineRenderer>(l => { })));
     }
 
     [Fact]
