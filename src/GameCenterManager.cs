@@ -325,7 +325,7 @@ public class GameCenterManager : MonoBehaviour {
                 {
                     if (achievementsToReport.Count > 0)
                     {
-                        GameCenterManager.GPQueuedAchievement ach = achievementsToReport[0];
+                        GameCenterManager.GPQueuedAchievement ach = achievement;
                         Debug.Log("Achievement reported: result = " + result);
                         achievementsToReport.Remove(ach);
                     }

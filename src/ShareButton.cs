@@ -60,7 +60,7 @@ public class ShareButton : MonoBehaviour
 
     public void shareComplete(bool result)
     {
-        if (!isSharing)
+        if (isSharing)
         {
             StopCoroutine("timeout");
         }

@@ -64,6 +64,7 @@ public static class SocialManager
             if (elapsedTime > 40)
             {
                 Debug.Log("Screenshot took to long to create...");
+                shareComplete(false);
                 yield break;
             }
         }

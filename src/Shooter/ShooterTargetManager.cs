@@ -195,7 +195,7 @@ namespace Shooter
                 tryCount--;
             } while (pipe.transform.childCount > 0 && tryCount > 0);
 
-            if (tryCount <= 0) {
+            if (pipe.transform.childCount > 0) {
                 targets.Remove(bird);
                 Destroy(bird);
                 return;
