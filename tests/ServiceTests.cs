@@ -84,8 +84,9 @@ public class ServiceTests
     public void UnknownPluginNamesInTheStoredOrderAreDropped()
     {
         using var game = GameProcess.WithPrefs("ammofree", "s\tkADM_38\tFOO,ADMOB\ns\tkADM_39\tFOO,30\n");
-        Assert.Contains("s\tkADM_38\tADMOB\n", game.Prefs());
-        Assert.Contains("s\tkADM_39\t\n", game.Prefs());
+        string prefs = game.Prefs();
+        Assert.Contains("s\tkADM_38\tADMOB\n", prefs);
+        Assert.Contains("s\tkADM_39\t\n", prefs);
         string log = game.Quit();
         Assert.Contains("WARNING: Unknown plugin type: FOO", log);
         Assert.DoesNotContain("Amazon", log);
