@@ -534,7 +534,7 @@ public class PBInfo : MonoBehaviour
     private void ShowAppReviewDialog()
     {
         Debug.Log("Show app review");
-        AlertBoxDialog.ShowAlertBox("Enjoy this App?", "If so, please take the time to review it on the store", "Maybe Later", "Review It", handleReviewDialog);
+        AlertBoxDialog.ShowAlertBox(PBConstants.reviewTitle, PBConstants.reviewCaption, PBConstants.reviewLater, PBConstants.reviewNow, handleReviewDialog);
         
         PlayerPrefs.SetInt(kReviewAskCount, reviewAskCount);
     }

@@ -360,7 +360,7 @@ public class PurchaseManager : MonoBehaviour {
 
     private static void ProcessTransaction(string productID, int quantity, object rawTransaction, bool success)
 	{
-        Debug.Log("\n**********\nprocessTransaction called : " + productID + "\n**********\n");
+        Debug.Log(PBInfo.FINDME + "processTransaction called : " + productID + PBInfo.FINDME);
 
         instance.alreadyInTransaction = false;
 		if(instance.currentHandler != null)

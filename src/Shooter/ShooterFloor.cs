@@ -18,7 +18,7 @@ namespace Shooter
         {
             Debug.Log("Hit Floor!");
             SwimmyFish.EffectManager.PlayEffect(0, hitPoint);
-            AudioManager.PlaySFX(5, 1f, 0f);
+            AudioManager.PlaySFX(ShooterGamePanel.SFX_RICOCHET, 1f, 0f);
         }
     }
 }

@@ -292,7 +292,7 @@ namespace Shooter {
             InputManager.ClearMouseDown(0);
             titleLabel.gameObject.SetActive(false);
             GameGlobal.isPlaying = true;
-            PBInfo.LogEvent("GameStart");
+            PBInfo.LogEvent(PBInfo.GAME_START);
         }
 
         /// <summary>
@@ -354,7 +354,7 @@ namespace Shooter {
                 statsString += "Best Hit Streak: " + bestConsecutiveHits;
 
                 finalStatsLabel.text = statsString;
-                PBInfo.LogEvent("LevelOver");
+                PBInfo.LogEvent(PBInfo.GAME_OVER);
             }
         }
 
