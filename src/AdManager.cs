@@ -410,16 +410,16 @@ public class AdManager : MonoBehaviour {
 			MinAdPluginInterstitialTime [orderList[i]] = int.Parse (orderList [i + 1]);
 		}
 
-		List<string> newuOrderList = new List<string> ();
+		List<string> newOrderList = new List<string> ();
 		bool alreadyCreated = false;
 
 		foreach (string name in AdPluginOrderList) {
 			if(allPluginNames.Contains(name)){
-				newuOrderList.Add(name);
+				newOrderList.Add(name);
 			} else {
-				newuOrderList.Add(name);
+				newOrderList.Add(name);
 				if(!PBAdPlugin.CreatePluginCalled(name)){
-					newuOrderList.Remove(name);
+					newOrderList.Remove(name);
 					MinAdPluginInterstitialTime.Remove(name);
 				}else{
 					//Like the order was changed around. Slight possibility that the new order is the same as old
@@ -428,12 +428,12 @@ public class AdManager : MonoBehaviour {
 			}
 		}
 
-		if (!alreadyCreated && nonOrderList.Count == 0 && newuOrderList.Count == pbAdPlugins.Count) {
+		if (!alreadyCreated && nonOrderList.Count == 0 && newOrderList.Count == pbAdPlugins.Count) {
 			//if we had a plugin created that was not in this order list, it will end up in newOrderList - we check for that by comparing name by name. If the new order's name!= the order in plugins list
 			//it means that you have plugins that were not created as well as plugins created in the list
 			bool orderChanged = false;
-			for (int i = 0; i < newuOrderList.Count; i++) {
-				if (newuOrderList [i] != pbAdPlugins [i].providerName) {
+			for (int i = 0; i < newOrderList.Count; i++) {
+				if (newOrderList [i] != pbAdPlugins [i].providerName) {
 					orderChanged = true;
 					break;
 				}
@@ -457,7 +457,7 @@ public class AdManager : MonoBehaviour {
 		}
 
 		//We now have the up-to-date sorted order for plugins we have created
-		List<PBAdPlugin> newPluginsList = newuOrderList.Select (name => pbAdPlugins.FirstOrDefault (p => p.providerName == name)).ToList();
+		List<PBAdPlugin> newPluginsList = newOrderList.Select (name => pbAdPlugins.FirstOrDefault (p => p.providerName == name)).ToList();
 
 		foreach (string name in nonOrderList) {
 			PBAdPlugin plugin = pbAdPlugins.Where(p => p.providerName == name).FirstOrDefault();
@@ -468,10 +468,10 @@ public class AdManager : MonoBehaviour {
 		}
 		pbAdPlugins.Clear ();
 		pbAdPlugins = newPluginsList;
-		string ordermlist = string.Join (",", newuOrderList.ToArray ());
-		string uminTime = string.Empty;
+		string orderListString = string.Join (",", newOrderList.ToArray ());
+		string minTimesString = string.Empty;
 		foreach (string name in MinAdPluginInterstitialTime.Keys) {
-			uminTime +=  name + "," + MinAdPluginInterstitialTime [name] + ",";
+			minTimesString +=  name + "," + MinAdPluginInterstitialTime [name] + ",";
 
 			//set min interstial timing in plugin
 			PBAdPlugin plugin = pbAdPlugins.FirstOrDefault (p => p.providerName == name);
@@ -479,11 +479,11 @@ public class AdManager : MonoBehaviour {
 				plugin.minTimeBetweenInterstitials = MinAdPluginInterstitialTime [name];
 			}
 		}
-		if (uminTime.Length > 0)
-			uminTime = uminTime.Substring (0, uminTime.Length - 1);
+		if (minTimesString.Length > 0)
+			minTimesString = minTimesString.Substring (0, minTimesString.Length - 1);
 
-		PlayerPrefs.SetString (kADPluginList, ordermlist);
-		PlayerPrefs.SetString (kADPluginMinTimes, uminTime);
+		PlayerPrefs.SetString (kADPluginList, orderListString);
+		PlayerPrefs.SetString (kADPluginMinTimes, minTimesString);
 		PlayerPrefs.Save ();
 
 		if (PBProjectProperties.BannersEnabled) {

@@ -18,14 +18,14 @@ public class AdMobPlugin : PBAdPlugin
 	public static void CreatePlugin(GameObject adManagerObject)
 	{
 		GameObject adobject = new GameObject();
-		AdMobPlugin tmpForObject = adobject.AddComponent<AdMobPlugin>();
+		AdMobPlugin plugin = adobject.AddComponent<AdMobPlugin>();
 		
 		if(adManagerObject != null)
 		{
 			adobject.transform.parent = adManagerObject.transform;
 		}
 
-		AdManager.AddPluginToList(tmpForObject);
+		AdManager.AddPluginToList(plugin);
 	}
 	
 	void Awake()

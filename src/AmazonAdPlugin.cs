@@ -21,14 +21,14 @@ public class AmazonAdPlugin : PBAdPlugin
 	public static void CreatePlugin(GameObject adManagerObject)
 	{
 		GameObject adobject = new GameObject();
-		AmazonAdPlugin tmpForObject = adobject.AddComponent<AmazonAdPlugin>();
+		AmazonAdPlugin plugin = adobject.AddComponent<AmazonAdPlugin>();
 		
 		if(adManagerObject != null)
 		{
 			adobject.transform.parent = adManagerObject.transform;
 		}
 		
-		AdManager.AddPluginToList(tmpForObject);
+		AdManager.AddPluginToList(plugin);
 	}
 	
 	void Awake()

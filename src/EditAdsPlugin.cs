@@ -14,14 +14,14 @@ public class EditAdsPlugin : PBAdPlugin
 	public static void CreatePlugin(GameObject adManagerObject)
 	{
 		GameObject adobject = new GameObject();
-		EditAdsPlugin tmpForObject = adobject.AddComponent<EditAdsPlugin>();
+		EditAdsPlugin plugin = adobject.AddComponent<EditAdsPlugin>();
 		
 		if(adManagerObject != null)
 		{
 			adobject.transform.parent = adManagerObject.transform;
 		}
 		
-		AdManager.AddPluginToList(tmpForObject);
+		AdManager.AddPluginToList(plugin);
 	}
 	
 	void Awake()

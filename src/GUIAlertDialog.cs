@@ -17,7 +17,7 @@ public class GUIAlertDialog : MonoBehaviour {
 	private static GameObject alertObject;
 	private static GUIAlertDialog instance;
 	
-	private Texture2D backgroundBlack;
+	private Texture2D backgroundOffWhite;
 	private Texture2D backgroundHalfBlack;
 	private Texture2D backgroundWhite;
 	private Texture2D backgroundLightGray;
@@ -69,7 +69,7 @@ public class GUIAlertDialog : MonoBehaviour {
 	}
 	
 	void Start() {
-		backgroundBlack = createTexture(new Color(0.95f,0.95f,0.95f));
+		backgroundOffWhite = createTexture(new Color(0.95f,0.95f,0.95f));
 		backgroundWhite = createTexture(Color.white);
 		backgroundHalfBlack = createTexture(new Color(0,0,0,0.5f));
 		backgroundLightGray = createTexture(new Color(0.9f,0.9f,0.9f));
@@ -137,7 +137,7 @@ public class GUIAlertDialog : MonoBehaviour {
 		backgroundStyle.normal.background = backgroundHalfBlack;
 		GUI.Box(new Rect(0,0,Screen.width, Screen.height), GUIContent.none, backgroundStyle);
 		
-		backgroundStyle.normal.background = backgroundBlack;
+		backgroundStyle.normal.background = backgroundOffWhite;
 		GUI.Box(alertDialogRect, GUIContent.none, backgroundStyle);
 		
 		labelStyle.padding = new RectOffset(0,0,0,0);

@@ -321,7 +321,7 @@ public class GameCenterManager : MonoBehaviour {
             if (achievement.frameCounter == 0)
             {
                 achievement.frameCounter++;
-                ((PlayGamesPlatform)Social.Active).IncrementAchievement(GameGlobal.GPlayAchievements[achievement.achievementID], achievement.incrememntValue, (bool result) =>
+                ((PlayGamesPlatform)Social.Active).IncrementAchievement(GameGlobal.GPlayAchievements[achievement.achievementID], achievement.incrementValue, (bool result) =>
                 {
                     if (achievementsToReport.Count > 0)
                     {
@@ -347,12 +347,12 @@ public class GameCenterManager : MonoBehaviour {
         public GPQueuedAchievement(int id, int step)
         {
             achievementID = id;
-            incrememntValue = step;
+            incrementValue = step;
             frameCounter = 0;
         }
 
         public int achievementID;
-        public int incrememntValue;
+        public int incrementValue;
         public int frameCounter;
     }
 }

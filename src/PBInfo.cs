@@ -156,7 +156,7 @@ public class PBInfo : MonoBehaviour
         
         if(pbUniqueID == string.Empty)
         {
-            pbUniqueID = SafeString(GetMacAddress());
+            pbUniqueID = SafeString(CreateUniqueID());
             PlayerPrefs.SetString(kPBUniqueID, pbUniqueID);
         }
         
@@ -726,9 +726,9 @@ public class PBInfo : MonoBehaviour
             osVersion += ".0";
         
         System.Version sysVersion = new System.Version(osVersion);
-        System.Version taskVersion = new System.Version(version); 
+        System.Version givenVersion = new System.Version(version); 
         
-        int tc = sysVersion.CompareTo(taskVersion); 
+        int tc = sysVersion.CompareTo(givenVersion); 
         
         return tc;
     }
@@ -755,17 +755,17 @@ public class PBInfo : MonoBehaviour
         return osVersionString;
     }
    
-    string GetMacAddress()
+    string CreateUniqueID()
     {
-        string curVersion = string.Empty;
+        string uniqueID = string.Empty;
         
-        curVersion = System.DateTime.Now.ToFileTimeUtc().ToString("X");
-        if(curVersion.Length > 8)
-            curVersion = curVersion.Insert(8, "-");	
+        uniqueID = System.DateTime.Now.ToFileTimeUtc().ToString("X");
+        if(uniqueID.Length > 8)
+            uniqueID = uniqueID.Insert(8, "-");	
         
-        curVersion += ("-" + UnityEngine.Random.Range(1118481,0xFFFFFF).ToString("X"));
+        uniqueID += ("-" + UnityEngine.Random.Range(0x111111,0xFFFFFF).ToString("X"));
         
-        return curVersion;
+        return uniqueID;
     }
     
     void OnApplicationQuit()
@@ -1018,20 +1018,20 @@ public class PBInfo : MonoBehaviour
             return;
         }
         
-        float oneFourthScreen = 1.0f;
+        float cameraHeight = 1.0f;
 
         float advertHeight = AdManager.adHeight;
         
         if(advertHeight <= 0)
             advertHeight = 50;
         
-        oneFourthScreen = 1f - (advertHeight / Screen.height);
+        cameraHeight = 1f - (advertHeight / Screen.height);
         
         Rect rect = camera.rect;
-        rect.height = oneFourthScreen;
+        rect.height = cameraHeight;
         
         if(!spaceOnTop)
-            rect.y = 1.0f - oneFourthScreen;
+            rect.y = 1.0f - cameraHeight;
         
         camera.rect = rect;
     }

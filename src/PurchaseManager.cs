@@ -298,11 +298,11 @@ public class PurchaseManager : MonoBehaviour {
 		CultureInfo ci = null;
 		
 		if (iosLocale.Contains("@") && iosLocale.Length >= 5 && iosLocale[2] == '_') {
-			string male =  iosLocale.Substring(0, 2) + "-" + iosLocale.Substring(3,2);
-			Debug.Log("new locale: " + male);
+			string cultureName =  iosLocale.Substring(0, 2) + "-" + iosLocale.Substring(3,2);
+			Debug.Log("new locale: " + cultureName);
 			try
 			{
-				ci = new CultureInfo(male);
+				ci = new CultureInfo(cultureName);
 			}
 			catch(Exception e)
 			{
