@@ -317,7 +317,7 @@ public class GameCenterManager : MonoBehaviour {
     {
         if (isSignedIn && achievementsToReport != null && achievementsToReport.Count > 0)
         {
-            GameCenterManager.GPQueuedAchievement achievement = achievementsToReport[0];
+            GPQueuedAchievement achievement = achievementsToReport[0];
             if (achievement.frameCounter == 0)
             {
                 achievement.frameCounter++;
@@ -325,9 +325,8 @@ public class GameCenterManager : MonoBehaviour {
                 {
                     if (achievementsToReport.Count > 0)
                     {
-                        GameCenterManager.GPQueuedAchievement ach = achievement;
                         Debug.Log("Achievement reported: result = " + result);
-                        achievementsToReport.Remove(ach);
+                        achievementsToReport.Remove(achievement);
                     }
                 });
             }

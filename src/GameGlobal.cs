@@ -139,7 +139,7 @@ public class GameGlobal : MonoBehaviour
 
 			gameObjectGlobal.AddComponent<PBInfo>().Initialize();
 			
-			PBInfo.onOrientationChanged += new OnOrientationChanged(onOrientationChanged);
+			PBInfo.onOrientationChanged += onOrientationChanged;
 			
 			if (instance.PBLeaderboardPrefix != null && instance.PBLeaderboardPrefix.Length > 0)
 			{
@@ -299,7 +299,7 @@ public class GameGlobal : MonoBehaviour
 	void OnDestroy()
 	{
 		if (instance == this)
-			PBInfo.onOrientationChanged -= new OnOrientationChanged(onOrientationChanged);
+			PBInfo.onOrientationChanged -= onOrientationChanged;
 	}
 
 	public void OnAudioChange()

@@ -109,13 +109,11 @@ public class PBInfo : MonoBehaviour
     
     public const string utilPluginName = "com.valranix.unity.PBAndroidUtils";
     
-    public delegate void OnOrientationChanged();
-    public static global::OnOrientationChanged onOrientationChanged;
+    public static OnOrientationChanged onOrientationChanged;
     
     public static Action onMainCameraResize;
     
-    public delegate void OnResumeAfterPause();
-    public static global::OnResumeAfterPause onResumeAfterPause;
+    public static OnResumeAfterPause onResumeAfterPause;
 
     private static float lastAspect = -1f;
     private static Vector2 lastCameraSize = Vector2.one * -1f;
@@ -175,7 +173,7 @@ public class PBInfo : MonoBehaviour
         
         platformString = SystemInfo.deviceModel;
 
-		didReviewApp = PlayerPrefs.GetInt(kDidReviewApp, 0) == 1 ? true : false;
+		didReviewApp = PlayerPrefs.GetInt(kDidReviewApp, 0) == 1;
 		reviewAskCount = PlayerPrefs.GetInt(kReviewAskCount, 0);
 
         reviewAppOk = true;
@@ -637,9 +635,7 @@ public class PBInfo : MonoBehaviour
     
     private void LogResult(string result)
     {
-        string resultString = result;
-
-        string[] responseStrings = resultString.Split(',');
+        string[] responseStrings = result.Split(',');
         if(responseStrings.Length > 1)
         {
             if(responseStrings[0] != "1")
@@ -728,9 +724,7 @@ public class PBInfo : MonoBehaviour
         System.Version sysVersion = new System.Version(osVersion);
         System.Version givenVersion = new System.Version(version); 
         
-        int tc = sysVersion.CompareTo(givenVersion); 
-        
-        return tc;
+        return sysVersion.CompareTo(givenVersion);
     }
     
     public static string GetOSVersion()
@@ -1251,7 +1245,7 @@ public class PBInfo : MonoBehaviour
     
     public static void EnableRotationOnTablets(bool allDevices = false) //iOS and Android..
     {
-        if(allDevices || (Screen.dpi > 0.0f && (((float)Screen.width) / Screen.dpi) > 3.7f))
+        if(allDevices || (Screen.dpi > 0.0f && (Screen.width / Screen.dpi) > 3.7f))
         {
             // make them landscape capable propete...
             Debug.Log("Landscape enabled");
